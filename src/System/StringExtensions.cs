@@ -1,0 +1,18 @@
+using VelraTro.Security.Model;
+using System;
+
+namespace System
+{
+    internal static class StringExtensions
+    {
+        /// <summary>
+        /// Gets the device identifier.
+        /// </summary>
+        /// <param name="channel">The channel.</param>
+        /// <returns></returns>
+        internal static string GetDeviceId(this String channel)
+        {
+            return channel.Replace(".", "");
+        }
+    }
+}
