@@ -14,5 +14,14 @@ namespace System
         {
             return channel.Replace(".", "");
         }
+
+        /// <summary>
+        /// The text as a whole number; 0 where it is none.
+        /// </summary>
+        internal static int ToInt(this String text)
+        {
+            int.TryParse(text, out int value);
+            return value;
+        }
     }
 }

@@ -36,6 +36,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
             // "sprojectCode=p&method=m&timestamp=5&keyword=ks". Changing ProjectCode afterwards
             // does not change the signature.
             _sign = MD5.Encrypt($"{_appSecret}projectCode={projectCode}&method={_method}&timestamp={_timestamp}&keyword={_keyword}{_appSecret}").ToLower();
+            EndPointBaseUri = baseUri;
         }
 
         [Model.NotParameter]

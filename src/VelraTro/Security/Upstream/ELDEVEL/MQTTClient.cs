@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using MQTTnet;
-using MQTTnet.Client;
 using MQTTnet.Packets;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
@@ -59,7 +58,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
             _service = service;
             _appLifetime = service.GetRequiredService<IHostApplicationLifetime>();
             _logger = service.GetRequiredService<ILoggerFactory>().CreateLogger<MQTTClient>();
-            _client = service.GetRequiredService<MqttFactory>().CreateMqttClient();
+            _client = service.GetRequiredService<MqttClientFactory>().CreateMqttClient();
             _options = new MqttClientOptionsBuilder()
                 .WithTcpServer(uri.Host, uri.Port, AddressFamily.Unspecified)
                 .WithCredentials(userName, password)
@@ -89,7 +88,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                 var message = new MqttApplicationMessageBuilder()
                     .WithTopic(topicName.Trim())
                     .WithPayload(body)
-                    .WithExactlyOnceQoS()
+                    .WithQualityOfServiceLevel(MqttQualityOfServiceLevel.ExactlyOnce)
                     .WithRetainFlag(false)
                     .Build();
 

@@ -1,0 +1,9 @@
+namespace VelraTro.Model
+{
+    /// <summary>
+    /// Marker for a payload sent to a platform.
+    /// </summary>
+    public interface IRequest
+    {
+    }
+}

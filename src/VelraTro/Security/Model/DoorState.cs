@@ -1,0 +1,8 @@
+namespace VelraTro.Security.Model
+{
+    public enum DoorState
+    {
+        Closed = 0,
+        Open = 1
+    }
+}
