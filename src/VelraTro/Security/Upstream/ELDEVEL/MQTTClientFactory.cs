@@ -16,8 +16,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
         private readonly ILoggerFactory _loggerFactory;
         private readonly ILogger _logger;
         private readonly IServiceProvider _service;
-        private readonly ConcurrentDictionary<MQTTClientOptions, Lazy<IMQTTClient>> _clients;
-        private readonly Func<MQTTClientOptions, Lazy<IMQTTClient>> _clientFactory;
 
         public MQTTClientFactory(IServiceProvider service, ILoggerFactory loggerFactory)
         {
@@ -27,8 +25,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
             _loggerFactory = loggerFactory;
             _service = service;
             _logger = loggerFactory.CreateLogger<MQTTClientFactory>();
-            _clients = new ConcurrentDictionary<MQTTClientOptions, Lazy<IMQTTClient>>();
-            _clientFactory = options => new Lazy<IMQTTClient>(() => CreateClientInternal(options), System.Threading.LazyThreadSafetyMode.ExecutionAndPublication);
         }
 
         public IMQTTClient CreateClient(MQTTClientOptions options)
@@ -36,7 +32,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
             IMQTTClient client = null;
             try
             {
-                client = _clients.GetOrAdd(options, _clientFactory).Value;
+                client = CreateClientInternal(options);
             }
             catch (Exception ex)
             {
