@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using MQTTnet;
+using MQTTnet.Formatter;
 using MQTTnet.Packets;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
@@ -64,6 +65,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                 .WithCredentials(userName, password)
                 .WithClientId(Guid.NewGuid().ToString("N"))
                 .WithCleanSession(true)
+                .WithProtocolVersion(MqttProtocolVersion.V311)
                 .Build();
         }
 
