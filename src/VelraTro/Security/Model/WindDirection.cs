@@ -2,6 +2,9 @@ using System.ComponentModel;
 
 namespace VelraTro.Security.Model
 {
+    /// <summary>
+    /// Where the wind blows from; each member's [Description] is the text the providers send.
+    /// </summary>
     public enum WindDirection
     {
         [Description("北")]
