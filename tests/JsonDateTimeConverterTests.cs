@@ -21,6 +21,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL.Tests
             Assert.Equal(local, Read("1766050215123"));
             Assert.Equal(local.AddMilliseconds(-123), Read("\"1766050215\""));
             Assert.Equal(new DateTime(2026, 12, 18, 9, 30, 15), Read("\"2026-12-18 09:30:15\""));
+            Assert.Equal(new DateTime(2026, 12, 18, 9, 30, 15), Read("\"2026-12-18T09:30:15\""));
             Assert.Equal(SqlDateTime.MinValue.Value, Read("\"\""));
         }
 

@@ -41,15 +41,21 @@ namespace VelraTro.Security.Upstream.ELDEVEL.Tests
         {
             var received = new List<TowerCycleRequest>();
             var first = new TaskCompletionSource<bool>();
+            var otherGotBoth = new TaskCompletionSource<bool>();
+            int otherCount = 0;
             var sent = new TowerCycleRequest { MaxTorque = 12.5m, StartDatetime = new DateTime(2026, 12, 18, 9, 30, 15), DateTime = new DateTime(2026, 12, 18, 9, 35, 0) };
 
             using IMQTTClient client = _platform.Services.GetRequiredService<IMQTTClientFactory>().CreateClient(Options(_platform.Auth.AppSecret));
+            using IMQTTClient other = _platform.Services.GetRequiredService<IMQTTClientFactory>().CreateClient(Options(_platform.Auth.AppSecret));
             await client.SubscribeAsync<TowerCycleRequest>("/test/tower1/cycle", body => { received.Add(body); first.TrySetResult(true); });
+            await other.SubscribeAsync<TowerCycleRequest>("/test/tower1/cycle", body => { if (Interlocked.Increment(ref otherCount) == 2) otherGotBoth.TrySetResult(true); });
             Assert.True(await client.PublishAsync("/test/tower1/cycle", sent));
             await first.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
+            // One client's unsubscribe leaves the other's subscription to the same topic.
             await client.UnsubscribeAsync("/test/tower1/cycle");
             Assert.True(await client.PublishAsync("/test/tower1/cycle", sent));
+            await otherGotBoth.Task.WaitAsync(TimeSpan.FromSeconds(10));
             await Task.Delay(500);
 
             TowerCycleRequest got = Assert.Single(received);
@@ -59,13 +65,21 @@ namespace VelraTro.Security.Upstream.ELDEVEL.Tests
         }
 
         [Fact]
-        public void RefusedRegistrationLogsAFailExceptionAndGivesNoClient()
+        public void RefusedRegistrationLogsAFailExceptionGivesNoClientAndIsTriedAgainNextTime()
         {
             var log = new LogCapture();
             var factory = new MQTTClientFactory(_platform.Services, LoggerFactory.Create(logging => logging.AddProvider(log)));
 
             Assert.Null(factory.CreateClient(Options("wrong secret")));
             Assert.Contains(log.Errors, e => e is FailException && e.Message.Contains("401"));
+
+            // An account the platform knows only from now on gets a client on the next call.
+            MQTTClientOptions late = Options("late secret");
+            late.AuthId = "late";
+            Assert.Null(factory.CreateClient(late));
+            _platform.Platform.Configuration["Accounts:late"] = "late secret";
+            using IMQTTClient client = factory.CreateClient(late);
+            Assert.NotNull(client);
         }
 
         [Fact]

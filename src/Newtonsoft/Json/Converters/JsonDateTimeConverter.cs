@@ -21,7 +21,8 @@ namespace Newtonsoft.Json.Converters
 
             if (reader.TokenType == JsonToken.Date)
             {
-                return ((DateTime)reader.Value).ToLocalTime();
+                DateTime date = (DateTime)reader.Value;
+                return date.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(date, DateTimeKind.Local) : date.ToLocalTime();
             }
 
             try

@@ -41,7 +41,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                 return _jsonSettings;
             }
         }
-        private static readonly ConcurrentDictionary<string, Action<string>> _subscribes = new ConcurrentDictionary<string, Action<string>>();
+        private readonly ConcurrentDictionary<string, Action<string>> _subscribes = new ConcurrentDictionary<string, Action<string>>();
         private readonly IHostApplicationLifetime _appLifetime;
         private readonly IMqttClient _client = null;
         private readonly IServiceProvider _service;
@@ -140,7 +140,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
         private async Task SubscribeInternalAsync(string topicName, Action<string> callback)
         {
             // Do not subscribe repeatly.
-            if (topicName.HasVal() && !_subscribes.ContainsKey(topicName))
+            if (topicName.HasVal() && !_subscribes.ContainsKey(topicName.Trim()))
             {
                 await ConnectAsync();
 
