@@ -25,39 +25,33 @@ namespace Newtonsoft.Json.Converters
                 return date.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(date, DateTimeKind.Local) : date.ToLocalTime();
             }
 
-            try
+            if (reader.TokenType == JsonToken.Integer)
             {
-                if (reader.TokenType == JsonToken.Integer)
-                {
-                    long ticks = (reader.Value != null ? (long)reader.Value : 0);
-                    return (ToDateTime(ticks));
-                }
-
-                if (reader.TokenType == JsonToken.String)
-                {
-                    string val = reader.Value.ToString();
-                    if (string.IsNullOrWhiteSpace(val))
-                    {
-                        return SqlDateTime.MinValue.Value;
-                    }
-
-                    if (this.IsNumeric(val))
-                    {
-                        long ticks = Convert.ToInt64(val);
-                        return (ToDateTime(ticks));
-                    }
-                    else
-                    {
-                        DateTime dt = SqlDateTime.MinValue.Value;
-                        if (DateTime.TryParse(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat, System.Globalization.DateTimeStyles.AssumeLocal, out dt))
-                            return dt.ToLocalTime();
-                        else
-                            return dt;
-                    }
-                }
+                long ticks = reader.Value != null ? (long)reader.Value : 0;
+                return ToDateTime(ticks);
             }
-            finally
+
+            if (reader.TokenType == JsonToken.String)
             {
+                string val = reader.Value.ToString();
+                if (string.IsNullOrWhiteSpace(val))
+                {
+                    return SqlDateTime.MinValue.Value;
+                }
+
+                if (this.IsNumeric(val))
+                {
+                    long ticks = Convert.ToInt64(val);
+                    return ToDateTime(ticks);
+                }
+                else
+                {
+                    DateTime dt = SqlDateTime.MinValue.Value;
+                    if (DateTime.TryParse(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat, System.Globalization.DateTimeStyles.AssumeLocal, out dt))
+                        return dt.ToLocalTime();
+                    else
+                        return dt;
+                }
             }
 
             return SqlDateTime.MinValue.Value;
@@ -86,10 +80,10 @@ namespace Newtonsoft.Json.Converters
 
         #region 反序列化时间
 
-        private bool IsNumeric(string helper)
+        private bool IsNumeric(string text)
         {
             Regex reg = new Regex(REGEX_NUMBERIC);
-            return reg.IsMatch(helper);
+            return reg.IsMatch(text);
         }
 
         private DateTime ToDateTime(long ticks)
