@@ -94,18 +94,18 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                     .WithRetainFlag(false)
                     .Build();
 
-                MqttClientPublishResult ue = await _client.PublishAsync(message);
-                if (ue.ReasonCode != MqttClientPublishReasonCode.Success)
+                MqttClientPublishResult publishResult = await _client.PublishAsync(message);
+                if (publishResult.ReasonCode != MqttClientPublishReasonCode.Success)
                 {
                     StringBuilder sb = new StringBuilder();
-                    if (ue.HasVal())
+                    if (publishResult.HasVal())
                     {
-                        sb.AppendLine($"ReasonCode：{ue.ReasonCode}");
-                        sb.AppendLine($"ReasonString：{ue.ReasonString}");
+                        sb.AppendLine($"ReasonCode：{publishResult.ReasonCode}");
+                        sb.AppendLine($"ReasonString：{publishResult.ReasonString}");
 
-                        if (ue.UserProperties.HasVal())
+                        if (publishResult.UserProperties.HasVal())
                         {
-                            foreach (var prop in ue.UserProperties)
+                            foreach (var prop in publishResult.UserProperties)
                             {
                                 sb.AppendLine($"{prop.Name}={prop.Value}");
                             }
@@ -145,13 +145,13 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                 await ConnectAsync();
 
                 string tName = topicName.Trim();
-                MqttTopicFilter ut = new MqttTopicFilterBuilder()
+                MqttTopicFilter topicFilter = new MqttTopicFilterBuilder()
                     .WithTopic(tName)
                     .WithExactlyOnceQoS()
                     .Build();
 
                 _subscribes.GetOrAdd(tName, callback);
-                await _client.SubscribeAsync(ut);
+                await _client.SubscribeAsync(topicFilter);
             }
         }
 
@@ -198,8 +198,8 @@ namespace VelraTro.Security.Upstream.ELDEVEL
 
                 _client.ConnectedAsync += e =>
                 {
-                    MqttClientConnectResult cr = e.ConnectResult;
-                    if (cr.IsSessionPresent)
+                    MqttClientConnectResult connectResult = e.ConnectResult;
+                    if (connectResult.IsSessionPresent)
                     {
                         _logger.LogInformation("=====================================================MQTT 连接成功，会话已存在=========================================================================");
                     }
@@ -207,7 +207,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                     {
                         _logger.LogInformation("=====================================================MQTT 连接成功，没有现有会话=========================================================================");
                     }
-                    _logger.LogDebug(cr.ToString(SerializerFormat.Xml));
+                    _logger.LogDebug(connectResult.ToString(SerializerFormat.Xml));
                     return Task.CompletedTask;
                 };
 
@@ -230,8 +230,8 @@ namespace VelraTro.Security.Upstream.ELDEVEL
 
             if (!_client.IsConnected)
             {
-                var v = await _client.ConnectAsync(_options);
-                if (v.IsSessionPresent)
+                var connectResult = await _client.ConnectAsync(_options);
+                if (connectResult.IsSessionPresent)
                 {
                     _logger.LogInformation("======================================================2、MQTT 连接成功，会话已存在=========================================================================");
                 }
@@ -239,7 +239,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                 {
                     _logger.LogInformation("=====================================================2、MQTT 连接成功，没有现有会话=========================================================================");
                 }
-                _logger.LogDebug(v.ToString(SerializerFormat.Xml));
+                _logger.LogDebug(connectResult.ToString(SerializerFormat.Xml));
             }
         }
 
