@@ -98,8 +98,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
-
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -109,7 +107,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
 
                 if (item.Type.IsEquals(AIType.ReflectiveVest))
@@ -127,7 +125,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -137,7 +134,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
 
                 if (item.Type.IsEquals(AIType.AreaIntrusion))
@@ -155,7 +152,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -165,7 +161,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
 
                 if (item.Type.IsEquals(AIType.CrossBorderInvasion))
@@ -183,8 +179,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
-
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -194,7 +188,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
 
                 if (item.Type.IsEquals(AIType.Fire))
@@ -212,7 +206,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -222,7 +215,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
 
                 if (item.Type.IsEquals(AIType.Smoke))
@@ -240,7 +233,6 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                         DateTime = item.Time,
                     };
 
-                    bool _result = result;
                     bool ret = await client.PublishAsync(
                         string.Format("/iot/{0}/{1}/thing/event/{2}/post", PRODUCT_ID, deviceId, "record"),
                         new EventMessage<AIRequest>()
@@ -250,7 +242,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = payload
                         });
 
-                    result = _result && ret;
+                    result = result && ret;
                 }
             }
             finally
