@@ -42,7 +42,7 @@ namespace VelraTro.Security.Upstream.ELDEVEL
         /// <returns>true if equals</returns>
         public bool Equals(MQTTClientOptions other)
         {
-            return string.Equals(this?.ToString(), other?.ToString());
+            return string.Equals(ToString(), other?.ToString());
         }
 
         /// <summary>
