@@ -75,8 +75,8 @@ namespace VelraTro.Security.Upstream.ELDEVEL
             {
                 // The topic suffix and Method both say realtime and must stay paired. Weight is
                 // scaled by 1000 (1.5 becomes 1500), and LoadPercentage is always 100. DoorState
-                // is cast to int, turned into text and parsed back as CageStatus, so value 2
-                // becomes "2" and then CageStatus 2; a number with no named member still parses.
+                // is cast to CageStatus by number, so value 2 becomes CageStatus 2, also where no
+                // member is named for it.
                 isSuccessful = await client.PublishAsync(
                         $"/iot/{PRODUCT_ID}/{deviceId}/thing/event/realtime/post",
                         new EventMessage<LifterRealtimeRequest>
@@ -86,14 +86,14 @@ namespace VelraTro.Security.Upstream.ELDEVEL
                             Parameters = new LifterRealtimeRequest
                             {
                                 UserNumber = item.PeopleCount,
-                                Load = (item.Weight * 1000),
+                                Load = item.Weight * 1000,
                                 LoadPercentage = 100,
                                 Height = item.Height,
                                 Speed = item.Speed,
                                 Floor = item.Floor.ToInt(),
                                 WindSpeed = item.WindSpeed,
                                 DipAngle = item.ObliguityX,
-                                CageStatus = (CageStatus)Enum.Parse(typeof(CageStatus), ((int)item.DoorState).ToString()),
+                                CageStatus = (CageStatus)item.DoorState,
                                 DateTime = item.Time
                             }
                         });
